@@ -90,8 +90,8 @@ public class LevelManager : MonoBehaviour
         }
 
         // Playthroughs count from 1, and RestartLevel indexes m_DistanceToDayRatioPerPlaythrough
-        // with m_PlaythroughNum - 1, so the array needs at least m_MaxPlaythroughsTillFail
-        // entries.
+        // with m_PlaythroughNum - 1; the restart after the final failure reads index
+        // m_MaxPlaythroughsTillFail, so the array needs m_MaxPlaythroughsTillFail + 1 entries.
         m_PlaythroughNum = 1;
         m_CurrentlyTargetedLocation = null;
         
@@ -121,12 +121,10 @@ public class LevelManager : MonoBehaviour
     {
         m_CurrentDaysRemaining -= numDays;
 
-        // Days clamp at 0 and the HUD update is skipped on that path, so the display can keep
-        // showing the last positive value.
+        // Days clamp at 0, and the HUD shows the clamped value too.
         if (m_CurrentDaysRemaining < 0)
         {
             m_CurrentDaysRemaining = 0;
-            return;
         }
 
         // Update UI with change
@@ -419,6 +417,11 @@ public class LevelManager : MonoBehaviour
 
     private void HandleEventBoatArrivedAtLocation(Location location)
     {
+        m_CurrentlyTargetedLocation = location;
+
+        // Zoom in over the island; ResumeMapMode undoes this
+        Camera.main.orthographicSize = m_CamZoomLandingAtIsland;
+        Camera.main.transform.position = new Vector3(location.transform.position.x, m_CameraPosInitial.y, location.transform.position.z * m_CamMoveInZFactor);
     }
 
     private void HandleEventFailedGame(CauseOfFail causeOfFail)
