@@ -381,23 +381,26 @@ public class GameTests : IDisposable
     }
 
     [Fact]
-    public void TreasureWaitsForTheShovel()
+    public void TreasureStepsWaitForTheirTools()
     {
         ToMap();
-        Location treasure = Role(IslandType.Treasure);
-        Sail(treasure);
-        Press("Yes");
-        Assert.True(Shows("you’re going to need a tool"));
-        Press("Continue");
+        Island treasure = (Island)Role(IslandType.Treasure);
+        treasure.DoLocationAction();
+        treasure.DoLocationAction();
         Assert.Equal(TreasureState.Discovered, Level.m_TreasureState);
+        Assert.True(treasure.DoContinue());
 
-        Sail(Story(3));
-        Press("No");
-        Sail(treasure);
-        Assert.Contains("Try to dig out the chest?", Screen);
-        Press("Yes");
-        Assert.Equal(TreasureState.Discovered, Level.m_TreasureState);
-        Press("Continue");
-        Assert.DoesNotContain("[Continue]", Screen);
+        Level.m_HasSecondKey = true;
+        Assert.False(treasure.DoContinue());
+        Assert.Contains("Dig out the chest?", Screen);
+        treasure.DoLocationAction();
+        treasure.DoLocationAction();
+        Assert.Equal(TreasureState.DugUp, Level.m_TreasureState);
+        Assert.True(treasure.DoContinue());
+
+        Level.m_HasKey = true;
+        Assert.False(treasure.DoContinue());
+        treasure.DoLocationAction();
+        Assert.Equal(TreasureState.Collected, Level.m_TreasureState);
     }
 }
