@@ -112,8 +112,10 @@ public class GameTests : IDisposable
         Assert.Same(island, Boat.m_CurrentLocation);
         Assert.Equal(island.m_BoatMarker.position, Boat.transform.position);
         Assert.Contains(island.m_LocationName, Screen);
+        Assert.Equal(Level.m_CamZoomLandingAtIsland, Camera.main.orthographicSize);
 
         Press("No");
+        Assert.Equal(Level.m_CamZoomDefault, Camera.main.orthographicSize);
         int days = Level.m_CurrentDaysRemaining;
         Sail(island);
         Assert.Equal(days, Level.m_CurrentDaysRemaining);

@@ -52,11 +52,6 @@ namespace UnityEngine
             }
             return current + toTarget * (maxDistanceDelta / distance);
         }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
-        }
     }
 
     public struct Quaternion
