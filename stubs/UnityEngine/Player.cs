@@ -55,7 +55,10 @@ namespace UnityEngine
             s_Playing = true;
             foreach (MonoBehaviour behaviour in s_ToAwake.ToArray())
             {
-                Send(behaviour, "Awake");
+                if (behaviour)
+                {
+                    Send(behaviour, "Awake");
+                }
             }
             s_ToStart.AddRange(s_ToAwake);
             s_ToAwake.Clear();
