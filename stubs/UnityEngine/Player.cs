@@ -101,7 +101,7 @@ namespace UnityEngine
         {
             foreach (Button button in Object.FindObjectsOfType<Button>())
             {
-                if (button.name == name && button.interactable && Shown(button.gameObject) && AllGroupsAbove(button.transform, group => group.interactable))
+                if (button.name == name && Shown(button.gameObject) && Pressable(button))
                 {
                     button.onClick.Invoke();
                     return true;
@@ -129,8 +129,7 @@ namespace UnityEngine
                     }
                     if (button != null)
                     {
-                        bool pressable = button.interactable && AllGroupsAbove(button.transform, group => group.interactable);
-                        lines.Add("[" + gameObject.name + "]" + (pressable ? "" : " (greyed out)"));
+                        lines.Add("[" + gameObject.name + "]" + (Pressable(button) ? "" : " (greyed out)"));
                     }
                 }
             }
@@ -236,6 +235,11 @@ namespace UnityEngine
                 }
             }
             return true;
+        }
+
+        private static bool Pressable(Button button)
+        {
+            return button.interactable && AllGroupsAbove(button.transform, group => group.interactable);
         }
 
         private static bool Shown(GameObject gameObject)
