@@ -42,6 +42,7 @@ public class LevelManager : MonoBehaviour
     private AudioSource m_AudioSource_Ambience;
     [SerializeField]
     private AudioSource m_AudioSource_Click;
+    private Coroutine m_StopMusicCoroutine;
 
     [HideInInspector]
     public Vector3 m_CameraPosInitial;
@@ -146,10 +147,11 @@ public class LevelManager : MonoBehaviour
     {
         m_CurrentGold += changeInGold;
 
-        // Gold clamps at 0, but the HUD is still sent the unclamped changeInGold, so a loss of 30
-        // from 10 gold shows as -30 while gold ends at 0.
+        // Gold clamps at 0, and the HUD is sent only the gold actually taken, so a loss of 30
+        // from 10 gold shows as -10.
         if (m_CurrentGold < 0)
         {
+            changeInGold -= m_CurrentGold;
             m_CurrentGold = 0;
         }
 
@@ -278,25 +280,27 @@ public class LevelManager : MonoBehaviour
 
     public void PlayMusicForLimitedTime(int track, float duration)
     {
+        // A replayed track plays for its new duration: the earlier timed stop is cancelled
+        if (m_StopMusicCoroutine != null)
+        {
+            StopCoroutine(m_StopMusicCoroutine);
+        }
+
         if (track == 1)
         {
             SetAudioState(true, m_AudioSource_Music1, 1.0f);
             SetAudioState(false, m_AudioSource_Music2, 3.0f);
-            StartCoroutine(StopMusicAfterTime(m_AudioSource_Music1, duration));
+            m_StopMusicCoroutine = StartCoroutine(StopMusicAfterTime(m_AudioSource_Music1, duration));
         }
 
         if (track == 2)
         {
             SetAudioState(true, m_AudioSource_Music2, 1.0f);
             SetAudioState(false, m_AudioSource_Music1, 3.0f);
-            StartCoroutine(StopMusicAfterTime(m_AudioSource_Music2, duration));
+            m_StopMusicCoroutine = StartCoroutine(StopMusicAfterTime(m_AudioSource_Music2, duration));
         }
     }
 
-    /// <summary>
-    /// The stop coroutine is never cancelled, so replaying a track before it expires can stop the
-    /// new playback early.
-    /// </summary>
     IEnumerator StopMusicAfterTime(AudioSource audioSource, float duration)
     {
         yield return new WaitForSeconds(duration);

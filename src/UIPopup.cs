@@ -77,6 +77,9 @@ public class UIPopup : UIGroup
             //Check if the player has already been here and done all possible actions
             if(island.m_LocationState == LocationState.DoneAction && island.m_IslandType != IslandType.Treasure)
             {
+                m_Title.text = location.m_LocationName;
+                m_Description.text = location.m_Description;
+                m_Question.text = location.m_Question;
                 m_Result.text = "Already searched";
                 m_UIGroup_ArriveAtLocation.SetActiveState(false);
                 m_UIGroup_AfterChoice.SetActiveState(true);

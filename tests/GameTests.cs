@@ -341,7 +341,7 @@ public class GameTests : IDisposable
         Level.EarnOrTakeGold(-130);
         Assert.Equal(0, Level.m_CurrentGold);
         Assert.Contains("Gold: 0", Screen);
-        Assert.Contains("-130", Screen);
+        Assert.Contains("-100", Screen);
     }
 
     [Fact]

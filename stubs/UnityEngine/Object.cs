@@ -154,15 +154,26 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void StartCoroutine(IEnumerator routine)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             Player.StartCoroutine(this, routine);
+            return new Coroutine { m_Steps = routine };
+        }
+
+        public void StopCoroutine(Coroutine routine)
+        {
+            Player.StopCoroutine(routine.m_Steps);
         }
 
         public void StartCoroutine(string methodName)
         {
             StartCoroutine((IEnumerator)Player.Send(this, methodName));
         }
+    }
+
+    public sealed class Coroutine
+    {
+        internal IEnumerator m_Steps;
     }
 
     [AttributeUsage(AttributeTargets.Field)]

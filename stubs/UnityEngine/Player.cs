@@ -224,6 +224,17 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// A stopped coroutine loses its owner, so the next resume drops it.
+        /// </summary>
+        internal static void StopCoroutine(IEnumerator steps)
+        {
+            foreach (Routine routine in s_Routines.Where(routine => routine.m_Steps == steps))
+            {
+                routine.m_Owner = null;
+            }
+        }
+
         internal static bool AllGroupsAbove(Transform transform, Func<CanvasGroup, bool> test)
         {
             for (Transform above = transform; above != null; above = above.parent)
