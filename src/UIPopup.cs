@@ -23,7 +23,7 @@ public class UIPopup : UIGroup
     {
         // Subscribed here and removed in OnDestroy; the static events would otherwise keep calling
         // into a destroyed popup.
-        LevelManager.OnPlayerReStartingLevel += HandleEventPlayerStartingLevel;
+        LevelManager.OnPlayerReStartingLevel += HandleEventPlayerReStartingLevel;
         BoatNavigator.ArrivedAtLocation += HandleEventBoatArrivedAtLocation;
         // Reloading an island's options reuses the arrival handler, so the whole popup is rebuilt
         // from the island's current state.
@@ -32,7 +32,7 @@ public class UIPopup : UIGroup
 
     void OnDestroy()
     {
-        LevelManager.OnPlayerReStartingLevel -= HandleEventPlayerStartingLevel;
+        LevelManager.OnPlayerReStartingLevel -= HandleEventPlayerReStartingLevel;
         BoatNavigator.ArrivedAtLocation -= HandleEventBoatArrivedAtLocation;
         Island.ReloadLocationOptions -= HandleEventBoatArrivedAtLocation;
     }
@@ -41,7 +41,7 @@ public class UIPopup : UIGroup
     /// On a restart the popup closes and its sub-groups are reset so the next arrival opens on the
     /// question, not a stale result.
     /// </summary>
-    void HandleEventPlayerStartingLevel()
+    void HandleEventPlayerReStartingLevel()
     {
         SetActiveState(false);
         m_UIGroup_ArriveAtLocation.SetActiveState(true);
