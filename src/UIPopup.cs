@@ -70,7 +70,7 @@ public class UIPopup : UIGroup
         Island island = location.GetComponent<Island>();
         // Stays true unless a branch below wrote its own result text; when true, all four texts
         // come straight from the location.
-        bool hideResult = true;
+        bool useLocationText = true;
 
         if(island != null)
         {
@@ -83,7 +83,7 @@ public class UIPopup : UIGroup
                 m_Result.text = "Already searched";
                 m_UIGroup_ArriveAtLocation.SetActiveState(false);
                 m_UIGroup_AfterChoice.SetActiveState(true);
-                hideResult = false;
+                useLocationText = false;
             }
             else
             {
@@ -126,7 +126,7 @@ public class UIPopup : UIGroup
                                     m_Result.text = "Trees reach to the clouds, turning day into night,\nYou come across a tomb, and remember the sight.\nThe walls have your notes and you begin to wonder,\nHow could you forget this was where you hid your plunder?\nAfter digging for hours and feeling like a fool, \nYou realise to get it out, you’re going to need a tool.";
                                 }
                                 
-                                hideResult = false;
+                                useLocationText = false;
                                 break;
 
                             case TreasureState.Discovered:
@@ -155,7 +155,7 @@ public class UIPopup : UIGroup
                                     m_Result.text = "No matter how hard you try, you can’t get it to budge,\nYou'll need a tool for digging, if you want to give it a nudge.";
                                 }
                                 
-                                hideResult = false;
+                                useLocationText = false;
                                 break;
 
                             // Only the first key opens the chest; without it the choice is to
@@ -176,7 +176,7 @@ public class UIPopup : UIGroup
                                     m_Result.text = "As hard as you try, still it lies shut on the floor,\nTo open the lock, you’ll need a key for sure.";
                                 }
                                 
-                                hideResult = false;
+                                useLocationText = false;
                                 break;
                         }
                         break;
@@ -184,7 +184,7 @@ public class UIPopup : UIGroup
             }
         }
 
-        if(hideResult)
+        if(useLocationText)
         {
             m_Title.text = location.m_LocationName;
             m_Description.text = location.m_Description;
