@@ -72,20 +72,16 @@ public class LocationManager : MonoBehaviour
 
         m_IslandList = new List<Island>();
 
-        int islandCount = 0;
-
         foreach (Island island in islandsInArray)
         {
             m_IslandList.Add(island);
-
-            islandCount++;
         }
 
         // This only logs an error and setup carries on. With fewer islands, the higher role
         // indices in SetupLocationText are never reached.
-        if (islandCount < 3) //not including starting one
+        if (m_IslandList.Count < 3) //not including starting one
         {
-            Debug.LogError("island count is less than 3. Only " + islandCount + " islands");
+            Debug.LogError("island count is less than 3. Only " + m_IslandList.Count + " islands");
         }
 
 
