@@ -85,7 +85,7 @@ public class GameTests : IDisposable
     [Fact]
     public void StartFadesInTheTitleAndShowsTheIntroAndHud()
     {
-        Player.Run(1f / 60f);
+        Player.Run(Time.deltaTime);
         Assert.True(Shows("Your days of fighting and pillaging are at an end"));
         Assert.DoesNotContain("Buried Treasure", Screen);
 
